@@ -57,11 +57,19 @@ public class KeyCheckTests
             {
                 if (dialog != null)
                 {
+                    // The window may be found before it can take the focus; then no key was sent and
+                    // xdotool is tried again.
                     var answer = new ProcessStartInfo("timeout", new[] { "30", "xdotool", "search", "--sync",
-                        "--name", dialog, "windowfocus", "--sync", "%1", "key" }.Concat(keys!.Split(' ')));
-                    using var xdotool = Process.Start(answer)!;
-                    xdotool.WaitForExit();
-                    Assert.True(xdotool.ExitCode == 0, $"no \"{dialog}\" dialog appeared");
+                        "--onlyvisible", "--name", dialog, "windowfocus", "--sync", "%1", "key" }.Concat(keys!.Split(' ')));
+                    var deadline = DateTime.Now.AddSeconds(30);
+                    int answered;
+                    do
+                    {
+                        using var xdotool = Process.Start(answer)!;
+                        xdotool.WaitForExit();
+                        answered = xdotool.ExitCode;
+                    } while (answered != 0 && !keyCheck.HasExited && DateTime.Now < deadline);
+                    Assert.True(answered == 0, $"no \"{dialog}\" dialog appeared");
                 }
                 Assert.True(keyCheck.WaitForExit(30000), "KeyCheck did not exit: an unexpected dialog is waiting");
                 return (keyCheck.ExitCode, output.Result);
