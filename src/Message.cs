@@ -210,7 +210,7 @@ namespace KeyCheck
                 {
                     // ライセンス登録ダイアログを起動して、プロセス終了を待つ
                     // ライセンス登録ダイアログ内コードは管理者権限が必要なため、ここで実行する
-                    Process targetAppProcess = System.Diagnostics.Process.Start((System.Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFilesX86) + "\\TALVINIA\\TALVINIA Automation Organizer\\RegistrationLicense\\KeyReg.exe"));
+                    Process targetAppProcess = Process.Start(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86) + "\\TALVINIA\\TALVINIA Automation Organizer\\RegistrationLicense\\KeyReg.exe");
                     targetAppProcess.WaitForExit();
                 }
             }
